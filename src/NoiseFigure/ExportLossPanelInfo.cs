@@ -1,0 +1,129 @@
+using System;
+using System.Windows.Forms;
+using Agilent.SA.InstInterfaces;
+using Agilent.SA.Application;
+using Agilent.SA.AppCommon;
+using Agilent.SA.Messaging;
+using Keysight.SA.Data;
+using Agilent.SA.AppFramework;
+using Agilent.SA.Application.ResourceCatalog;
+using Agilent.SA.Measurements.NoiseFigure;
+using Keysight.SA.Framework.Logging.DataObjects;
+using Keysight.SA.Framework.Logging;
+using Keysight.SA.Utilities.UI;
+namespace Agilent.SA.NoiseFigure
+{
+    /// <summary>
+    /// Soft-key panel choosing the loss-compensation table before or after the DUT for export; both
+    /// keys are created with UserEnabled false.
+    /// </summary>
+    public class ExportLossPanelInfo : SoftPanelInfo
+    {
+
+        private IEnumParameter m_ExportDataType;
+        private IEnumParameter m_ExportLossDataType;
+
+        protected IOneOfNSelectionSoftKeyInfo m_LossCompBeforeDUT;
+        protected IOneOfNSelectionSoftKeyInfo m_LossCompAfterDUT;
+
+        public ExportLossPanelInfo(IDataDictionary dd)
+            : base(dd)
+        {
+            InitializeComponent();
+            m_ExportDataType = _dataDictionary.SafeGet<IEnumParameter>("ExportDataType");
+            m_ExportLossDataType = _dataDictionary.SafeGet<IEnumParameter>("ExportLossDataType");
+            // Only ExportLossDataType changes trigger a refresh; changes to ExportDataType alone
+            // show up when the panel is next activated.
+            m_ExportLossDataType.ValueChanged += new EventHandler(ExportLossDataTypeValueChanged);
+            this.ActiveContext = new EventHandler(OnActivated);
+        }
+        #region Component Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.m_LossCompBeforeDUT = SoftKeyInfoFactory.CreateInstance(this.m_LossCompBeforeDUT);
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Enabled = true;
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Name = "m_lossCompBeforeDUT";
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Position = 0;
+            ((IImmediateActionSoftKeyInfo)(this.m_LossCompBeforeDUT)).ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).SetMultilineLabels(SoftpanelResources.LossCompBeforeDut);
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).UserEnabled = false;
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Visible = true;
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).InAllPages = true;
+            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Click = new EventHandler(OnClickBeforeDUT);
+            this.Add(this.m_LossCompBeforeDUT);
+
+            this.m_LossCompAfterDUT = SoftKeyInfoFactory.CreateInstance(this.m_LossCompAfterDUT);
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Enabled = true;
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Name = "m_lossCompAfterDUT";
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Position = 1;
+            ((IImmediateActionSoftKeyInfo)(this.m_LossCompAfterDUT)).ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).SetMultilineLabels(SoftpanelResources.LossCompAfterDut);
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).UserEnabled = false;
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Visible = true;
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).InAllPages = true;
+            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Click = new EventHandler(OnClickAfterDUT);
+            this.Add(this.m_LossCompAfterDUT);
+
+            this.Title = SoftpanelResources.ExportLossTitle;
+            this.HelpContext = 27384;
+
+        }
+        #endregion
+
+        void OnClickBeforeDUT(object sender, System.EventArgs e)
+		{
+			// The shared type is set first so the ValueChanged refresh raised by the next line
+			// already sees the new choice.
+			m_ExportDataType.Value = NoiseFigureEnums.ImportExportDataType.LossCompBeforeDUT;
+            m_ExportLossDataType.Value = NoiseFigureEnums.ImportExportDataType.LossCompBeforeDUT;
+            SoftPanelContainer container = this.ParentControl as SoftPanelContainer;
+            // Returns to the previous menu only when hosted in a SoftPanelContainer.
+            if (container != null) container.Previous();
+		}
+
+        void OnClickAfterDUT(object sender, System.EventArgs e)
+		{
+			m_ExportDataType.Value = NoiseFigureEnums.ImportExportDataType.LossCompAfterDUT;
+            m_ExportLossDataType.Value = NoiseFigureEnums.ImportExportDataType.LossCompAfterDUT;
+			SoftPanelContainer container = this.ParentControl as SoftPanelContainer;
+			if (container != null) container.Previous();
+		}
+
+        void ExportLossDataTypeValueChanged(object sender, System.EventArgs e)
+		{
+			RefreshSelectedButton();
+		}
+
+		void OnActivated(object sender, System.EventArgs e)
+		{
+			RefreshSelectedButton();
+		}
+
+		void RefreshSelectedButton()
+		{
+            // Reads the shared ExportDataType, so a value set by the ENR panel falls to the
+            // default case here.
+            NoiseFigureEnums.ImportExportDataType exportDataType = (NoiseFigureEnums.ImportExportDataType)m_ExportDataType.Value;
+			switch (exportDataType)
+			{
+				case NoiseFigureEnums.ImportExportDataType.LossCompBeforeDUT: 
+					m_LossCompBeforeDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
+                    m_LossCompAfterDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
+					break;
+                case NoiseFigureEnums.ImportExportDataType.LossCompAfterDUT: 
+					m_LossCompAfterDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
+                    m_LossCompBeforeDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
+					break;
+				default:
+                    // Unlike the ENR panel, values other than the two loss tables highlight the
+                    // after-DUT key, even though before-DUT starts selected in the layout.
+                    m_LossCompAfterDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
+                    m_LossCompBeforeDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
+					break;
+			}
+		}
+	}
+}
