@@ -7,7 +7,6 @@ namespace Agilent.SA.Common { public static class CommonPlaceholder { } }
 namespace Agilent.SA.Common.Applications { public static class ApplicationsPlaceholder { } }
 namespace Agilent.SA.Common.UI.ApplicationFramework { public static class ApplicationFrameworkPlaceholder { } }
 namespace Agilent.SA.Instrument.Shared { public static class InstrumentSharedPlaceholder { } }
-namespace Agilent.SA.Application.Utilities { public static class UtilitiesPlaceholder { } }
 namespace Agilent.SA.Data { public static class DataPlaceholder { } }
 namespace Agilent.SA.Helper.DictionaryHelper { public static class DictionaryHelperPlaceholder { } }
 namespace Agilent.SA.Messaging { public static class MessagingPlaceholder { } }
@@ -19,7 +18,6 @@ namespace Agilent.SA.App { public static class AppPlaceholder { } }
 namespace Agilent.SA.AppControls { public static class AppControlsPlaceholder { } }
 namespace Agilent.Mimbo.Services { public static class MimboServicesPlaceholder { } }
 namespace Agilent.SA.PowerMeter { public static class PowerMeterPlaceholder { } }
-namespace Keysight.Ccl.Api.UI { public static class ApiUIPlaceholder { } }
 namespace Keysight.SA.Core { public static class CorePlaceholder { } }
 namespace Agilent.SA.Utilities { public static class SAUtilitiesPlaceholder { } }
 namespace Agilent.SA.Utility { public static class UtilityPlaceholder { } }

@@ -102,6 +102,7 @@ namespace Agilent.SA.NoiseFigure
                                     _application.Name,
                                     new SoftPanelActivationInfo(typeof(NoiseFigureImportPanelInfo))
                                 );
+            saveRecallServ.Register(SaveRecallPanelType.SaveTraceState, _application.Name, new SoftPanelActivationInfo(typeof(NoiseFigureSaveTracePanelInfo)));
 
         }
         #endregion

@@ -368,6 +368,7 @@ namespace Agilent.SA.NoiseFigure {
             // The export type must be set before the export call, because the service reads it to
             // choose the file format.
             m_ExportDataType.Value = NoiseFigureEnums.ImportExportDataType.CSV_LIMIT_LINE;
+            m_NoiseFigMeasurement.DataDictionary["ExportSelectedLimit"] = limit;
             SaveRecallService.DoExportDataToFile( ref filename, m_LimitsDataContainerType, 1 );
         }
 
@@ -409,6 +410,7 @@ namespace Agilent.SA.NoiseFigure {
             // The import type is set before the extension check, so it changes even when the file
             // is rejected.
             m_ImportDataType.Value = NoiseFigureEnums.ImportExportDataType.CSV_LIMIT_LINE;
+            m_NoiseFigMeasurement.DataDictionary["ImportSelectedLimit"] = limit;
             //Ticket:548767
             // filePath specified incorrectly - will fail for all scpi requests.
             if ( CheckFilePath( filename, ".csv" ) ) {
