@@ -142,8 +142,6 @@ namespace Agilent.SA.Measurements.NoiseFigure
         {
             Receiver = InstrumentServiceProvider.GetService<INoiseReceiver>();
             ReceiverVersion = Receiver.Version;
-            if (SNS.SNSAttached)
-                SNS.ReadENR();
             Calibration.Calibrate();
             AbortAndRestart();
         }
