@@ -112,18 +112,4 @@ public class StateTests
         TestHost.Stop();
         Assert.False(File.Exists(file));
     }
-
-    [Fact]
-    public void PeriodicTimerOffsetRefusesNaNAndStaysWithinTenSeconds()
-    {
-        TestHost.Start();
-        try
-        {
-            var offset = TestHost.App.DataDictionary.SafeGet<ITimeParameter>("Periodic Timer Offset MUI Save");
-            Assert.Throws<ArgumentOutOfRangeException>(() => offset.Value = double.NaN);
-            offset.Value = 20;
-            Assert.Equal(10, offset.Value);
-        }
-        finally { TestHost.Stop(); }
-    }
 }

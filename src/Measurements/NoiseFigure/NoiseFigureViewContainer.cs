@@ -45,7 +45,11 @@ namespace Agilent.SA.Measurements.NoiseFigure
 
         private void OnSweepCompleted(object sender, EventArgs e)
         {
-            UpdateResults();
+            // A sweep may end on another thread (the licence update runs on a worker task).
+            if (InvokeRequired)
+                BeginInvoke(new MethodInvoker(UpdateResults));
+            else
+                UpdateResults();
         }
 
         private void UpdateResults()
