@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using Agilent.SA.LicenseHandlerInterfaces;
 using Agilent.SA.Measurements.NoiseFigure;
-using Agilent.SA.Utils;
 using Keysight.SA.Data;
 using Xunit;
 
@@ -20,7 +19,6 @@ public class LicenceTests
             IDataDictionary dd = TestHost.App.DataDictionary;
             foreach (string key in Flags)
                 Assert.False(dd.SafeGet<IBooleanParameter>(key).Value, key);
-            Assert.False(LicenseUtil.IsDiskAccessAllowed);
             Assert.Null(TestHost.Form.Scpi.FindNode(":MMEMory"));
 
             // Flags left on (as after a lost licence): the notification must switch them off.

@@ -119,19 +119,18 @@ public class MeasurementTests
         {
             NoiseFigureMeasurement m = TestHost.Meas;
             NoiseReceiver rx = (NoiseReceiver)m.Receiver;
-            rx.SmartNoiseSourceAttached = true;
             m.SNS.ReadENR();
             string file = Path.Combine(TestHost.NewDirectory(), "sns.csv");
-            Service.DoExportDataToFile(ref file, DataContainerType.DeviceData, 1);
+            Service.DoExportDataToFile(ref file, (DataContainerType)0x10000, 1);
             m.EnrMeasTable.SetRows(new double[0][]);
-            Service.DoImportDataFromFile(file, DataContainerType.DeviceData, 1);
+            Service.DoImportDataFromFile(file, (DataContainerType)0x10000, 1);
             Assert.Equal(rx.SmartNoiseSourceEnr, m.EnrMeasTable.Rows);
         }
         finally { TestHost.Stop(); }
     }
 
     [Fact]
-    public void CalibrationAndDutSetupSurviveARestart()
+    public void CalibrationSurvivesARestart()
     {
         string dir = TestHost.NewDirectory();
         TestHost.Start(dir);
@@ -140,14 +139,12 @@ public class MeasurementTests
             NoiseFigureMeasurement m = TestHost.Meas;
             m.DataDictionary.SafeGet<IIntParameter>(NameStrings.NoiseFigureCalFreqPoints).Value = 5;
             m.Calibration.Calibrate();
-            m.DataDictionary[NameStrings.DUTType] = NoiseFigureEnums.DUTType.Downconverter;
             TestHost.Stop();
 
             TestHost.Start(dir);
             m = TestHost.Meas;
             Assert.Equal(5, m.Calibration.Frequencies.Length);
             Assert.True(m.Calibration.IsValid);
-            Assert.Equal(NoiseFigureEnums.DUTType.Downconverter, m.DataDictionary.SafeGet<IEnumParameter>(NameStrings.DUTType).Value);
         }
         finally { TestHost.Stop(); }
     }

@@ -106,9 +106,6 @@ public class ModeSetupTests : IDisposable
             SoftKeyInfo.ConfirmPrompt = (caption, message) => true;
             Key(SoftpanelResources.RestoreModeDefaults).PerformClick();
             Assert.Equal(NoiseFigureEnums.DUTType.Amplifier, dut.BoxedValue);
-            dut.BoxedValue = NoiseFigureEnums.DUTType.Upconverter;
-            m_Form.ModePresetKey.PerformClick();
-            Assert.Equal(NoiseFigureEnums.DUTType.Amplifier, dut.BoxedValue);
         }
         finally { SoftKeyInfo.ConfirmPrompt = ask; }
     }

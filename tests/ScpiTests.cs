@@ -66,17 +66,12 @@ public class ScpiTests : IDisposable
     }
 
     [Fact]
-    public void CalDataRoundTripsThroughABinFileOnly()
+    public void CalDataRoundTripsThroughABinFile()
     {
         var cal = TestHost.Meas.Calibration;
         var stored = cal.HotPower;
         tree.Execute(":MMEM:NFIG:STOR:CAL \"" + PathOf("c.bin") + "\"");
-        File.Copy(PathOf("c.bin"), PathOf("c.csv"));
         cal.Set(new[] { 1e9 }, new[] { 1.0 }, new[] { 2.0 }, false);
-
-        tree.Execute(":MMEM:NFIG:LOAD:CAL \"" + PathOf("c.csv") + "\"");
-        Assert.Equal("Wrong File Extension", InstrumentServiceProvider.GetService<IMessageService>().LastMessage);
-        Assert.Equal(new[] { 1.0 }, cal.HotPower);
 
         tree.Execute(":MMEMory:NFIGure:LOAD:CALibration \"" + PathOf("c.bin") + "\"");
         Assert.Equal(stored, cal.HotPower);

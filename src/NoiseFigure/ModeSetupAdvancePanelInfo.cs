@@ -1,5 +1,6 @@
 using System;
 using Agilent.SA.AppCommon;
+using Agilent.SA.Measurements.NoiseFigure;
 using Keysight.SA.Data;
 
 namespace Agilent.SA.NoiseFigure
@@ -24,7 +25,6 @@ namespace Agilent.SA.NoiseFigure
             m_Up = CreateKey(m_Up, "Offset Up", 0, delegate { m_Offset.Value += 1; });
             m_Down = CreateKey(m_Down, "Offset Down", 1, delegate { m_Offset.Value -= 1; });
             m_Reset = CreateKey(m_Reset, "Offset Reset", 2, delegate { m_Offset.SetToDefault(); });
-            m_Offset.ValueChanged += new EventHandler(OnOffsetChanged);
             ActiveContext = new EventHandler(OnOffsetChanged);
             Name = "Advanced";
             Title = "Advanced";
@@ -32,20 +32,15 @@ namespace Agilent.SA.NoiseFigure
             OnOffsetChanged(this, EventArgs.Empty);
         }
 
+        protected override void ConnectEvents()
+        {
+            AddEventInfo(m_Offset, new EventHandler(OnOffsetChanged), "ValueChanged", true);
+            base.ConnectEvents();
+        }
+
         private IImmediateActionSoftKeyInfo CreateKey(IImmediateActionSoftKeyInfo key, string label, int position, EventHandler click)
         {
-            key = SoftKeyInfoFactory.CreateInstance(key);
-            key.ButtonStyle = ImmediateActionStyle.Normal;
-            key.Enabled = true;
-            key.KeyState = SoftKeyStates.Normal;
-            key.SetMultilineLabels(label);
-            key.Name = label;
-            key.Position = position;
-            key.UserEnabled = true;
-            key.Visible = true;
-            key.Click = click;
-            Add(key);
-            return key;
+            return MultiExtLOConfigPanelInfo.CreateKey(this, key, label, position, ImmediateActionStyle.Normal, click);
         }
 
         private void OnOffsetChanged(object sender, EventArgs e)

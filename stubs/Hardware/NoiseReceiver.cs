@@ -23,15 +23,14 @@ namespace Agilent.SA.InstInterfaces
 
         public string Version => "Receiver stand-in 1.0";
         public bool DutInPath { get; set; } = true;
-        public bool SmartNoiseSourceAttached { get; set; } = true;
+        private const double ReceiverNoiseFigureDb = 12, ReceiverGainDb = 0, BandwidthHz = 4e6, T0 = 290;
+        /// <summary>The source's true ENR, flat over frequency.</summary>
+        private const double SourceEnrDb = 15;
+
+        /// <summary>A smart noise source is connected.</summary>
+        public bool SmartNoiseSourceAttached => true;
         public double DutGainDb { get; set; } = 20;
         public double DutNoiseFigureDb { get; set; } = 3;
-        public double ReceiverNoiseFigureDb { get; set; } = 12;
-        public double ReceiverGainDb { get; set; } = 0;
-        /// <summary>The source's true ENR, flat over frequency.</summary>
-        public double SourceEnrDb { get; set; } = 15;
-        public double BandwidthHz { get; set; } = 4e6;
-        public double T0 { get; set; } = 290;
 
         public IList<double[]> SmartNoiseSourceEnr =>
             new[] { 10e6, 1e9, 2e9, 3e9 }.Select(f => new[] { f, SourceEnrDb }).ToList();

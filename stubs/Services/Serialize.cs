@@ -17,8 +17,7 @@ namespace Agilent.SA.Serialize
         Limit = 0x800,
         LimitLine = 0x800,
         TraceData = 0x1000,
-        MeasurementResult = 0x2000,
-        DeviceData = 0x10000
+        MeasurementResult = 0x2000
     }
 
     public enum DeviceDataType

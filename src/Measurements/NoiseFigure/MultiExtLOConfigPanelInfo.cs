@@ -22,10 +22,9 @@ namespace Agilent.SA.Measurements.NoiseFigure
         {
             m_MeasView = args[0] as NoiseFigureViewContainer;
             m_LOFreqMode = _dataDictionary.SafeGet<IEnumParameter>("LOFreqMode");
-            m_Fixed = CreateKey(m_Fixed, "Fixed", 0, ImmediateActionStyle.RadioButton, OnClickFixed);
-            m_Variable = CreateKey(m_Variable, "Variable", 1, ImmediateActionStyle.RadioButton, OnClickVariable);
-            m_LOForm = CreateKey(m_LOForm, "LO Setup\nForm", 2, ImmediateActionStyle.Normal, OnClickLOForm);
-            m_LOFreqMode.ValueChanged += new EventHandler(OnLOFreqModeChanged);
+            m_Fixed = CreateKey(this, m_Fixed, "Fixed", 0, ImmediateActionStyle.RadioButton, OnClickFixed);
+            m_Variable = CreateKey(this, m_Variable, "Variable", 1, ImmediateActionStyle.RadioButton, OnClickVariable);
+            m_LOForm = CreateKey(this, m_LOForm, "LO Setup\nForm", 2, ImmediateActionStyle.Normal, OnClickLOForm);
             ActiveContext = new EventHandler(OnLOFreqModeChanged);
             Name = "External LO Setup";
             Title = "External LO Setup";
@@ -33,7 +32,14 @@ namespace Agilent.SA.Measurements.NoiseFigure
             RefreshSelectedButton();
         }
 
-        private T CreateKey<T>(T key, string label, int position, ImmediateActionStyle style, EventHandler click)
+        protected override void ConnectEvents()
+        {
+            AddEventInfo(m_LOFreqMode, new EventHandler(OnLOFreqModeChanged), "ValueChanged", true);
+            base.ConnectEvents();
+        }
+
+        /// <summary>Adds an enabled, visible immediate-action key to the panel.</summary>
+        internal static T CreateKey<T>(SoftPanelInfo panel, T key, string label, int position, ImmediateActionStyle style, EventHandler click)
             where T : class, IImmediateActionSoftKeyInfo
         {
             key = SoftKeyInfoFactory.CreateInstance(key);
@@ -46,7 +52,7 @@ namespace Agilent.SA.Measurements.NoiseFigure
             key.UserEnabled = true;
             key.Visible = true;
             key.Click = click;
-            Add(key);
+            panel.Add(key);
             return key;
         }
 

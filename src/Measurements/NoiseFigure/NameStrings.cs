@@ -42,7 +42,6 @@ namespace Agilent.SA.Measurements.NoiseFigure
         public const string ApplyCal = "ApplyCal";
         public const string LossCompBefore = "LossCompBefore";
         public const string LossCompAfter = "LossCompAfter";
-        public const string ENRMode = "ENRMode";
         public const string EnrMeasTable = "EnrMeasTable";
     }
 }

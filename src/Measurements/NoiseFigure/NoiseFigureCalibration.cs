@@ -74,6 +74,7 @@ namespace Agilent.SA.Measurements.NoiseFigure
             m_Hot.Value = hot.Cast<object>().ToArray();
             m_Cold.Value = cold.Cast<object>().ToArray();
             m_Meas.SetNumCalPoints(freqs.Length);
+            m_Meas.Restart(this, EventArgs.Empty);
         }
 
         /// <summary>n points, keeping the existing ones unless invalidate; new points are NaN (not measured).</summary>

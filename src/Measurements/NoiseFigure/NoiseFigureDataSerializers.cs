@@ -81,7 +81,7 @@ namespace Agilent.SA.Measurements.NoiseFigure
                 if (lines.Length > 0 && rows.All(r => r.Length == valueCount + 1))
                     return rows;
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
             }
             PostFileError(fileName);

@@ -16,7 +16,8 @@ namespace Agilent.SA.Measurements.NoiseFigure
     public class NoiseFigureMeasurement : IMeasurement
     {
         private const SaveRecallType Settings = SaveRecallType.State | SaveRecallType.Preset;
-        private const SaveRecallType DutSetup = Settings | SaveRecallType.Persistent;
+        // The DUT setup is kept over power cycles by NoiseFigureDutProfileManager.
+        private const SaveRecallType DutSetup = Settings;
         private const SaveRecallType CalSetup = SaveRecallType.State | SaveRecallType.Persistent;
         private const ScpiStatusNumber SettingsConflict = (ScpiStatusNumber)(-221);
 
@@ -36,7 +37,6 @@ namespace Agilent.SA.Measurements.NoiseFigure
             Enum(NameStrings.Context, FrequencyContext.NoiseFigure, Settings);
             Bool(NameStrings.ApplyCal, true, Settings);
             Bool("Internal Preamp Auto", true, Settings);
-            Enum(NameStrings.ENRMode, NoiseFigureEnums.ENRTables.Meas, Settings);
             Enum(NameStrings.LossCompBefore, NoiseFigureEnums.LossMode.Off, Settings);
             Enum(NameStrings.LossCompAfter, NoiseFigureEnums.LossMode.Off, Settings);
             Dbl(NameStrings.LossBeforeDUTFixedValue, 0, -100, 100, Settings);
@@ -56,6 +56,9 @@ namespace Agilent.SA.Measurements.NoiseFigure
             Enum(NameStrings.SystDownConvSideband, NoiseFigureEnums.SideBand.LSB, DutSetup);
             Bool(NameStrings.SysDownConv, false, DutSetup);
             Dbl(NameStrings.ExtLOPower, 0, -30, 20, DutSetup);
+            // The sweep follows the settings and the DUT setup above.
+            foreach (string key in DataDictionary.Keys.ToList())
+                ((IParameter)DataDictionary[key]).AfterValueChanged += Restart;
 
             Arr(NameStrings.NoiseFigureCalPointFreq, CalSetup);
             Arr(NameStrings.NoiseFigureCalHotPower, CalSetup);
@@ -122,10 +125,10 @@ namespace Agilent.SA.Measurements.NoiseFigure
         public NFDependencyResolver DependencyResolver { get; private set; }
         public NoiseFigureFrequencyResolver NoiseFigureFrequencyResolver { get; private set; }
 
-        /// <summary>The ENR table the sweep uses ("ENRMode").</summary>
-        public NoiseFigureTable SelectedEnrTable
+        /// <summary>The ENR table of the calibration: the cal table once it has rows, else the meas table.</summary>
+        public NoiseFigureTable CalEnrTable
         {
-            get { return Value<NoiseFigureEnums.ENRTables>(NameStrings.ENRMode) == NoiseFigureEnums.ENRTables.User ? EnrCalTable : EnrMeasTable; }
+            get { return EnrCalTable.Rows.Count > 0 ? EnrCalTable : EnrMeasTable; }
         }
 
         public T GetInterface<T>() where T : class
@@ -137,13 +140,12 @@ namespace Agilent.SA.Measurements.NoiseFigure
             return null;
         }
 
-        /// <summary>Binds the measurement to the receiver, calibrates it and runs the first sweep.</summary>
+        /// <summary>Binds the measurement to the receiver and calibrates it, which runs the first sweep.</summary>
         public void ConstructRelationWithMac(string version)
         {
             Receiver = InstrumentServiceProvider.GetService<INoiseReceiver>();
             ReceiverVersion = Receiver.Version;
             Calibration.Calibrate();
-            AbortAndRestart();
         }
 
         public void ResizeCalData(int n, bool invalidate)
@@ -169,7 +171,7 @@ namespace Agilent.SA.Measurements.NoiseFigure
             NoiseFigureFrequencyResolver.Resolve();
             double[] f = NoiseFigureFrequencyResolver.Frequencies;
             double[] rf = NoiseFigureFrequencyResolver.ReceiverFrequencies;
-            NoiseFigureTable enr = SelectedEnrTable;
+            NoiseFigureTable enr = EnrMeasTable, calEnr = CalEnrTable;
             bool cal = Calibration.IsValid;
             bool apply = cal && Value<bool>(NameStrings.ApplyCal);
             List<NoiseFigureResult> results = new List<NoiseFigureResult>();
@@ -187,8 +189,9 @@ namespace Agilent.SA.Measurements.NoiseFigure
                 {
                     double calHot, calCold;
                     Calibration.Lookup(rf[i], out calHot, out calCold);
-                    gDut = (hot - cold) / (calHot - calCold) * lb * la;
-                    fRx = Linear(enr.Interpolate(rf[i])) / (calHot / calCold - 1);
+                    // The source's excess noise is ENR(f) through the DUT and ENR(rf) at the calibration.
+                    gDut = (hot - cold) / (calHot - calCold) * Linear(calEnr.Interpolate(rf[i])) / Linear(enr.Interpolate(f[i])) * lb * la;
+                    fRx = Linear(calEnr.Interpolate(rf[i])) / (calHot / calCold - 1);
                 }
                 double fDut = fSys / lb;
                 if (apply)
@@ -215,7 +218,7 @@ namespace Agilent.SA.Measurements.NoiseFigure
             if (Value<NoiseFigureEnums.DUTType>(NameStrings.DUTType) != NoiseFigureEnums.DUTType.Amplifier
                 && Value<NoiseFigureEnums.LOMode>(NameStrings.LOFreqMode) == NoiseFigureEnums.LOMode.Fixed && lo >= start && lo <= stop)
                 messages.Add("LO frequency lies inside the measured band");
-            if (SelectedEnrTable.Rows.Count == 0)
+            if (EnrMeasTable.Rows.Count == 0)
                 messages.Add("ENR table has no entries");
             if (Value<bool>(NameStrings.SuppressStatusMessages))
                 return;
@@ -255,13 +258,11 @@ namespace Agilent.SA.Measurements.NoiseFigure
             p.SaveRecallType = type;
             p.SetToDefault();
             DataDictionary.Add(key, p);
-            if ((type & SaveRecallType.Preset) != 0)
-                p.AfterValueChanged += Restart;
             return p;
         }
 
-        /// <summary>A changed setting or table restarts the sweep once the receiver is bound.</summary>
-        private void Restart(object sender, EventArgs e)
+        /// <summary>A changed setting, table or cal data restarts the sweep once the receiver is bound.</summary>
+        internal void Restart(object sender, EventArgs e)
         {
             if (Receiver != null && !Recalling)
                 AbortAndRestart();
