@@ -10,16 +10,15 @@ namespace Keysight.SA.Data
         void Add(string key, object value);
         bool Contains(string key);
         IEnumerable<string> Keys { get; }
-        IDataDictionary Parent { get; }
     }
 
     public class DataDictionary : IDataDictionary
     {
         private readonly Dictionary<string, object> _entries = new Dictionary<string, object>();
 
-        public DataDictionary(IDataDictionary parent = null) { Parent = parent; }
+        private readonly IDataDictionary _parent;
 
-        public IDataDictionary Parent { get; }
+        public DataDictionary(IDataDictionary parent = null) { _parent = parent; }
 
         public IEnumerable<string> Keys => _entries.Keys;
 
@@ -30,7 +29,7 @@ namespace Keysight.SA.Data
             {
                 object value;
                 if (_entries.TryGetValue(key, out value)) return value;
-                return Parent?[key];
+                return _parent?[key];
             }
             set
             {

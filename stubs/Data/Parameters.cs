@@ -67,9 +67,6 @@ namespace Keysight.SA.Data
     public interface IIntParameter : IParameter
     {
         int Value { get; set; }
-        int DefaultValue { get; set; }
-        int MinValue { get; set; }
-        int MaxValue { get; set; }
     }
 
     public class IntParameter : Parameter<int>, IIntParameter
@@ -143,7 +140,6 @@ namespace Keysight.SA.Data
     public interface IEnumParameter : IParameter
     {
         object Value { get; set; }
-        object DefaultValue { get; set; }
         EnumMemberCollection Members { get; }
         Type EnumType { get; }
     }

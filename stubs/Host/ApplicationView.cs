@@ -57,9 +57,6 @@ namespace Agilent.SA.Application.Controls
     /// <summary>Holds a measurement's views, one shown at a time.</summary>
     public class MeasurementViewContainer : UserControl
     {
-        public MeasurementViewContainer(IMeasurement measurement) { Measurement = measurement; }
-
-        public IMeasurement Measurement { get; }
         public Control DefaultView { get; protected set; }
         public Control CurrentView { get; private set; }
 

@@ -155,7 +155,8 @@ namespace Agilent.SA.Measurements.NoiseFigure
         }
     }
 
-    /// <summary>A fixed loss value is kept within its parameter's range (checked when its loss mode changes).</summary>
+    /// <summary>A fixed loss value is kept within its parameter's range (checked when its loss mode changes):
+    /// writing the value back lets the parameter apply its own limits.</summary>
     public abstract class FixedLossDepInfo : DependencyInfo
     {
         private readonly string m_Key;
@@ -168,7 +169,7 @@ namespace Agilent.SA.Measurements.NoiseFigure
         public override void Adjust()
         {
             IDoubleParameter loss = Param<IDoubleParameter>(m_Key);
-            loss.Value = Math.Min(Math.Max(loss.Value, loss.MinValue), loss.MaxValue);
+            loss.Value = loss.Value;
         }
     }
 

@@ -19,7 +19,6 @@ namespace Agilent.SA.Measurements.NoiseFigure
         private NoiseFigureFormView m_ExtLOSetup;
 
         public NoiseFigureViewContainer(IMeasurement measurement)
-            : base(measurement)
         {
             m_Meas = (NoiseFigureMeasurement)measurement;
             m_Results = new ListView();
