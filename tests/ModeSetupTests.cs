@@ -92,6 +92,13 @@ public class ModeSetupTests : IDisposable
     }
 
     [Fact]
+    public void ModeSetupPanelIsBuiltWithoutArguments()
+    {
+        var panel = new ModeSetupPanelInfo(TestHost.Meas.DataDictionary, null);
+        Assert.NotNull(panel.SoftPanel);
+    }
+
+    [Fact]
     public void RestoreModeDefaultsPresetsOnlyWhenConfirmed()
     {
         Func<string, string, bool> ask = SoftKeyInfo.ConfirmPrompt;

@@ -63,6 +63,36 @@ public class PanelTests
     }
 
     [Fact]
+    public void TablePanelsShownAgainAfterALimitWasPickedHighlightTheirOwnChoice()
+    {
+        var form = TestHost.Start();
+        try
+        {
+            form.RecallKey.PerformClick();
+            Press("Import Data");
+            Press("ENR Table");
+            Press("Cal Table");
+            Press("Limits");
+            Press("Limit 2");
+            form.SaveKey.PerformClick();
+            Press("Data");
+            Press("ENR Table");
+            Press("Cal Table");
+            Press("Limits");
+            Press("Limit 2");
+
+            // Shown again by activation alone, without the branch key's click.
+            Keys.SetContext(new ExportENRPanelInfo(Keys.DataDictionary).SoftPanel);
+            Assert.Equal(SoftKeyStates.Selected, Keys.FindKey("Cal Table").KeyState);
+            Keys.SetContext(new ImportENRPanelInfo(Keys.DataDictionary).SoftPanel);
+            Assert.Equal(SoftKeyStates.Selected, Keys.FindKey("Cal Table").KeyState);
+            Keys.SetContext(new ImportLossPanelInfo(Keys.DataDictionary).SoftPanel);
+            Assert.Equal(SoftKeyStates.Selected, Keys.FindKey("Before DUT").KeyState);
+        }
+        finally { TestHost.Stop(); }
+    }
+
+    [Fact]
     public void Export2FpUncertaintyKeyIsSelectedLabelledAndSavesTraceData()
     {
         var form = TestHost.Start();

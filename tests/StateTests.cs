@@ -79,6 +79,34 @@ public class StateTests
     }
 
     [Fact]
+    public void StateWithoutCalPointFrequenciesOrNfigTableIsRecalled()
+    {
+        TestHost.Start();
+        try
+        {
+            string file = Path.Combine(SaveRecallHelper.SystemDirectory, "partial.state");
+            var states = InstrumentServiceProvider.GetService<IStateManager>();
+            states.SaveState(file);
+            Hashtable state;
+            using (var s = File.OpenRead(file)) state = (Hashtable)new BinaryFormatter().Deserialize(s);
+            Hashtable nfig = (Hashtable)((Hashtable)state["NoiseFigure"])["NFIG"];
+            nfig.Remove(NameStrings.NoiseFigureCalPointFreq);
+            using (var s = File.Create(file)) new BinaryFormatter().Serialize(s, state);
+            Dd["Sweep Points"] = 21;
+
+            states.RecallState(file);
+            Assert.Equal(11, Param<IIntParameter>("Sweep Points").Value);
+            Assert.False(TestHost.Meas.Recalling);
+
+            ((Hashtable)state["NoiseFigure"]).Remove("NFIG");
+            using (var s = File.Create(file)) new BinaryFormatter().Serialize(s, state);
+            states.RecallState(file);
+            Assert.False(TestHost.Meas.Recalling);
+        }
+        finally { TestHost.Stop(); }
+    }
+
+    [Fact]
     public void ChangedPersistentIsSavedAtStopLoadedAtStartAndOldFileMigrated()
     {
         string dir = TestHost.NewDirectory();

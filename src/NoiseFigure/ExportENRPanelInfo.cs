@@ -32,8 +32,7 @@ namespace Agilent.SA.NoiseFigure
             InitializeComponent();
             m_ExportDataType = _dataDictionary.SafeGet<IEnumParameter>("ExportDataType");
             m_ExportENRDataType = _dataDictionary.SafeGet<IEnumParameter>("ExportENRDataType");
-			// The handler is attached after both parameters are fetched, because the refresh reads
-			// ExportDataType.
+			// The refresh reads ExportENRDataType, whose changes raise it.
 			m_ExportENRDataType.ValueChanged += new EventHandler(ExportENRDataTypeValueChanged);
             // The refresh on activation picks up a value that changed while this panel was not
             // shown.
@@ -71,7 +70,7 @@ namespace Agilent.SA.NoiseFigure
             ((ISoftKeyInfo)(this.m_CalTable)).KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
             ((ISoftKeyInfo)(this.m_CalTable)).Name = "m_calTable";
             ((ISoftKeyInfo)(this.m_CalTable)).Position = 1;
-            ((IImmediateActionSoftKeyInfo)(this.m_CalTable)).ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Radio;
+            ((IImmediateActionSoftKeyInfo)(this.m_CalTable)).ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
             ((ISoftKeyInfo)(this.m_CalTable)).SetMultilineLabels(SoftpanelResources.CalTable);
             ((ISoftKeyInfo)(this.m_CalTable)).UserEnabled = true;
             ((ISoftKeyInfo)(this.m_CalTable)).Visible = true;
@@ -92,8 +91,7 @@ namespace Agilent.SA.NoiseFigure
 			// Both parameters are written before going back: ExportDataType holds the last choice
 			// from any export panel, while ExportENRDataType keeps this panel's own choice.
 			m_ExportDataType.Value = NoiseFigureEnums.ImportExportDataType.CalTable;
-            // This assignment raises ValueChanged, which refreshes the keys from ExportDataType,
-            // already set on the line above.
+            // This assignment raises ValueChanged, which refreshes the keys from this value.
             m_ExportENRDataType.Value = NoiseFigureEnums.ImportExportDataType.CalTable;
 			SoftPanelContainer container = this.ParentControl as SoftPanelContainer;
 			// Without a container parent the value is still set but the panel stays open.
@@ -132,10 +130,9 @@ namespace Agilent.SA.NoiseFigure
         /// </summary>
 		void RefreshSelectedButton()
 		{
-            // The highlight follows the shared ExportDataType, not ExportENRDataType, so a change
-            // made to ExportDataType elsewhere shows here once the panel is activated or
-            // ExportENRDataType changes.
-            NoiseFigureEnums.ImportExportDataType exportDataType = (NoiseFigureEnums.ImportExportDataType)m_ExportDataType.Value;
+            // The highlight follows ExportENRDataType, not the shared ExportDataType, which the
+            // other export panels also set.
+            NoiseFigureEnums.ImportExportDataType exportDataType = (NoiseFigureEnums.ImportExportDataType)m_ExportENRDataType.Value;
 			switch (exportDataType)
 			{
 				case NoiseFigureEnums.ImportExportDataType.MeasTable: 
@@ -146,8 +143,8 @@ namespace Agilent.SA.NoiseFigure
 					m_CalTable.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
                     m_MeasTable.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
 					break;
-				// Any value that is neither table, such as a loss table chosen on the other export
-				// panel, shows the measurement table as selected, matching the initial key states.
+				// Any value that is neither table shows the measurement table as selected, matching
+				// the initial key states.
 				default:
                     m_MeasTable.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
                     m_CalTable.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;

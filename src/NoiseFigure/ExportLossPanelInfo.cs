@@ -32,8 +32,7 @@ namespace Agilent.SA.NoiseFigure
             InitializeComponent();
             m_ExportDataType = _dataDictionary.SafeGet<IEnumParameter>("ExportDataType");
             m_ExportLossDataType = _dataDictionary.SafeGet<IEnumParameter>("ExportLossDataType");
-            // Only ExportLossDataType changes trigger a refresh; changes to ExportDataType alone
-            // show up when the panel is next activated.
+            // Only ExportLossDataType changes trigger a refresh.
             m_ExportLossDataType.ValueChanged += new EventHandler(ExportLossDataTypeValueChanged);
             this.ActiveContext = new EventHandler(OnActivated);
         }
@@ -75,8 +74,8 @@ namespace Agilent.SA.NoiseFigure
 
         void OnClickBeforeDUT(object sender, System.EventArgs e)
 		{
-			// The shared type is set first so the ValueChanged refresh raised by the next line
-			// already sees the new choice.
+			// The shared type selects what the export writes; the next line's ValueChanged
+			// refreshes the keys.
 			m_ExportDataType.Value = NoiseFigureEnums.ImportExportDataType.LossCompBeforeDUT;
             m_ExportLossDataType.Value = NoiseFigureEnums.ImportExportDataType.LossCompBeforeDUT;
             SoftPanelContainer container = this.ParentControl as SoftPanelContainer;
@@ -104,9 +103,9 @@ namespace Agilent.SA.NoiseFigure
 
 		void RefreshSelectedButton()
 		{
-            // Reads the shared ExportDataType, so a value set by the ENR panel falls to the
-            // default case here.
-            NoiseFigureEnums.ImportExportDataType exportDataType = (NoiseFigureEnums.ImportExportDataType)m_ExportDataType.Value;
+            // Reads the loss data type, so a value set on the shared one by the ENR panel does not
+            // change the highlight.
+            NoiseFigureEnums.ImportExportDataType exportDataType = (NoiseFigureEnums.ImportExportDataType)m_ExportLossDataType.Value;
 			switch (exportDataType)
 			{
 				case NoiseFigureEnums.ImportExportDataType.LossCompBeforeDUT: 

@@ -54,12 +54,11 @@ namespace Agilent.SA.NoiseFigure
 
             m_ImportDataType = _dataDictionary.SafeGet<IEnumParameter>("ImportDataType");
             m_ImportENRDataType = _dataDictionary.SafeGet<IEnumParameter>("ImportENRDataType");
-            // Only this parameter raises the rehighlight, but the highlight itself reads the
-            // shared data type, so both must stay in step.
+            // Only this parameter raises the rehighlight, and the highlight reads it too.
             m_ImportENRDataType.ValueChanged += ImportENRDataTypeValueChanged; 
             
-            // Rehighlights on each activation, since another import panel may have changed the
-            // shared data type in the meantime.
+            // Rehighlights on each activation, so the keys follow the ENR data type held while
+            // this panel was not shown.
             ActiveContext = OnActivated;
         }
 		#region Windows Form Designer generated code
@@ -97,7 +96,7 @@ namespace Agilent.SA.NoiseFigure
             this.m_CalTable.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Enabled;
             this.m_CalTable.Name = "m_calTable";
             this.m_CalTable.Position = 1;
-            this.m_CalTable.ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.ReplacingPanel;
+            this.m_CalTable.ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.UsesOneOfN;
             this.m_CalTable.SetMultilineLabels(SoftpanelResources.CalTable);
             this.m_CalTable.UserEnabled = true;
             this.m_CalTable.Visible = true;
@@ -121,7 +120,7 @@ namespace Agilent.SA.NoiseFigure
         private void OnClickCalTable(object sender, EventArgs e)
         {
             // The same value is written to both parameters; the shared one selects what the import
-            // loads and drives the highlight.
+            // loads, the ENR one drives the highlight.
             m_ImportDataType.Value = NoiseFigureEnums.ImportExportDataType.CalTable;
             m_ImportENRDataType.Value = NoiseFigureEnums.ImportExportDataType.CalTable;
 
@@ -155,12 +154,11 @@ namespace Agilent.SA.NoiseFigure
         }
 
         /// <summary>
-        /// The measured-table key is the default highlight, so a shared data type set to a limit or
-        /// loss table still shows Measured here.
+        /// Highlights the table held by the ENR data type, whatever the shared data type holds.
         /// </summary>
         private void RefreshSelectedButton()
         {
-            switch ((NoiseFigureEnums.ImportExportDataType)m_ImportDataType.Value)
+            switch ((NoiseFigureEnums.ImportExportDataType)m_ImportENRDataType.Value)
             {
                 case NoiseFigureEnums.ImportExportDataType.MeasTable:
                     m_MeasTable.KeyState = SoftKeyStates.Selected;

@@ -41,12 +41,11 @@ namespace Agilent.SA.NoiseFigure
 
             m_ImportDataType = _dataDictionary.SafeGet<IEnumParameter>("ImportDataType");
             m_ImportLossDataType = _dataDictionary.SafeGet<IEnumParameter>("ImportLossDataType");
-            // The handler reads the shared data type rather than this parameter, so both must be
-            // written together by every key.
+            // The handler reads this parameter; every key writes it together with the shared one.
             m_ImportLossDataType.ValueChanged += ImportLossDataType_ValueChanged;
 
-            // Rehighlights on each activation, since the shared data type may have been set by
-            // another import panel.
+            // Rehighlights on each activation, so the keys follow the loss data type held while
+            // this panel was not shown.
             ActiveContext = OnActivated;
 		}
 
@@ -96,8 +95,8 @@ namespace Agilent.SA.NoiseFigure
         #region Private Event handlers
         private void OnClickBeforeDUT(object sender, EventArgs e)
         {
-            // Both parameters are written with the same value so the highlight, which reads the
-            // shared one, matches this choice.
+            // Both parameters are written with the same value: the shared one selects what the
+            // import loads, the loss one drives the highlight.
             m_ImportDataType.Value = NoiseFigureEnums.ImportExportDataType.CompBeforeDUT;
             m_ImportLossDataType.Value = NoiseFigureEnums.ImportExportDataType.CompBeforeDUT;
 
@@ -131,12 +130,11 @@ namespace Agilent.SA.NoiseFigure
         }
 
         /// <summary>
-        /// The highlight follows the shared data type, so when another import kind is current the
-        /// After DUT key shows as selected.
+        /// The highlight follows the loss data type, whatever import kind the shared one holds.
         /// </summary>
         private void RefreshSelectedButton()
         {
-            switch ((NoiseFigureEnums.ImportExportDataType)m_ImportDataType.Value)
+            switch ((NoiseFigureEnums.ImportExportDataType)m_ImportLossDataType.Value)
             {
                 case NoiseFigureEnums.ImportExportDataType.CompBeforeDUT:
                     m_LossCompBeforeDUT.KeyState = SoftKeyStates.Selected;

@@ -49,9 +49,8 @@ namespace Agilent.SA.NoiseFigure
 
             InitializeComponent();
 
-            // Runs even when args is null, so a null args throws here rather than leaving the
-            // display unset.
-            m_AppDisplay = args[0] as NoiseFigureAppDisplay;
+            // A null args leaves the display unset.
+            m_AppDisplay = args?[0] as NoiseFigureAppDisplay;
             this.Name = ("Mode Setup");
             this.Title = SoftpanelResources.ModeSetupTitle;
             this.HelpContext = 27330;

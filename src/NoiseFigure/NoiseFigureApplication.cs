@@ -513,10 +513,13 @@ namespace Agilent.SA.NoiseFigure {
 
             Hashtable state = (Hashtable)data["NoiseFigure"];
             Hashtable nfigState = (Hashtable)state["NFIG"];
-            object[] calPointFreqs = (object[])nfigState[NameStrings.NoiseFigureCalPointFreq];
+            object[] calPointFreqs = (nfigState != null) ? (object[])nfigState[NameStrings.NoiseFigureCalPointFreq] : null;
             // The cal point count comes from the length of the saved cal frequency array. The cal
-            // data is resized to that length before the base recall fills it.
-            dictionary[NameStrings.NumCalPoints] = calPointFreqs.Length;
+            // data is resized to that length before the base recall fills it; without the array
+            // both are left as they are.
+            if ( calPointFreqs != null ) {
+                dictionary[NameStrings.NumCalPoints] = calPointFreqs.Length;
+            }
             // ResolveFrequency is dropped from the saved state so the base recall does not restore
             // it. Frequencies are resolved again in OnStateRecalled.
             if ((nfigState != null) && (nfigState.Contains( NameStrings.ResolveFrequency ))) {
@@ -535,8 +538,10 @@ namespace Agilent.SA.NoiseFigure {
 
             // This flag records whether the saved calibration carried system downconverter
             // settings. It must be set before the base recall so the cal data is read accordingly.
-            m_NoiseFigMeasurement.Calibration.IsSysDownconvParamsSaved = nfigState.ContainsKey( NameStrings.NoiseFigureCalSystDownConv );
-            m_NoiseFigMeasurement.ResizeCalData( calPointFreqs.Length, true );
+            m_NoiseFigMeasurement.Calibration.IsSysDownconvParamsSaved = (nfigState != null) && nfigState.ContainsKey( NameStrings.NoiseFigureCalSystDownConv );
+            if ( calPointFreqs != null ) {
+                m_NoiseFigMeasurement.ResizeCalData( calPointFreqs.Length, true );
+            }
             base.RecallState( dictionary, data );
 
             // The measurement restarts so it runs with the recalled settings.

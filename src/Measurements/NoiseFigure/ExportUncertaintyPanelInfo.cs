@@ -36,8 +36,8 @@ namespace Agilent.SA.Measurements.NoiseFigure
          // ParameterSharing added that key.
          m_ExportUncertDataType = _dataDictionary.SafeGet<IEnumParameter>(NameStrings.ExportUncertTraceDataType);
 
-         // The handler fires on changes to the uncertainty data type, but the highlight is read
-         // from the export data type.
+         // The handler fires on changes to the uncertainty data type, from which the highlight is
+         // read.
          m_ExportUncertDataType.ValueChanged += ExportUncertaintyDataTypeValueChanged;
          ActiveContext = OnActivated;
          HelpContext = 28075;
@@ -133,9 +133,9 @@ namespace Agilent.SA.Measurements.NoiseFigure
 
       private void RefreshSelectedButton()
       {
-         // The switch reads the export data type, so if it holds a type other than UserCal or
-         // IntCal, such as Limit, Uncal is shown as active.
-         switch ((NoiseFigureEnums.ImportExportDataType)m_ExportDataType.Value)
+         // The switch reads the uncertainty data type, so a type set on the shared export data type
+         // by another panel, such as Limit, does not change the highlight.
+         switch ((NoiseFigureEnums.ImportExportDataType)m_ExportUncertDataType.Value)
          {
             case NoiseFigureEnums.ImportExportDataType.UserCal:
                m_UserCal.KeyState = SoftKeyStates.ActiveOutOfRange;
