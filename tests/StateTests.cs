@@ -15,6 +15,17 @@ public class StateTests
     private static T Param<T>(string key) => (T)Dd[key];
     private static string PonFile => Path.Combine(SaveRecallHelper.SystemDirectory, "NoiseFigure.pon");
 
+    private static Hashtable SaveAndRead(string file)
+    {
+        InstrumentServiceProvider.GetService<IStateManager>().SaveState(file);
+        using (var s = File.OpenRead(file)) return (Hashtable)new BinaryFormatter().Deserialize(s);
+    }
+
+    private static void Write(string file, Hashtable state)
+    {
+        using (var s = File.Create(file)) new BinaryFormatter().Serialize(s, state);
+    }
+
     [Fact]
     public void ModePresetRestoresPresetParametersThenValidates()
     {
@@ -64,14 +75,11 @@ public class StateTests
         try
         {
             string file = Path.Combine(SaveRecallHelper.SystemDirectory, "old.state");
-            var states = InstrumentServiceProvider.GetService<IStateManager>();
-            states.SaveState(file);
-            Hashtable state;
-            using (var s = File.OpenRead(file)) state = (Hashtable)new BinaryFormatter().Deserialize(s);
+            Hashtable state = SaveAndRead(file);
             ((Hashtable)((Hashtable)state["NoiseFigure"])["NFIG"]).Remove("Internal Preamp Auto");
-            using (var s = File.Create(file)) new BinaryFormatter().Serialize(s, state);
+            Write(file, state);
 
-            states.RecallState(file);
+            InstrumentServiceProvider.GetService<IStateManager>().RecallState(file);
 
             Assert.False(Param<IBooleanParameter>("Internal Preamp Auto").Value);
         }
@@ -85,21 +93,18 @@ public class StateTests
         try
         {
             string file = Path.Combine(SaveRecallHelper.SystemDirectory, "partial.state");
-            var states = InstrumentServiceProvider.GetService<IStateManager>();
-            states.SaveState(file);
-            Hashtable state;
-            using (var s = File.OpenRead(file)) state = (Hashtable)new BinaryFormatter().Deserialize(s);
-            Hashtable nfig = (Hashtable)((Hashtable)state["NoiseFigure"])["NFIG"];
-            nfig.Remove(NameStrings.NoiseFigureCalPointFreq);
-            using (var s = File.Create(file)) new BinaryFormatter().Serialize(s, state);
+            Hashtable state = SaveAndRead(file);
+            ((Hashtable)((Hashtable)state["NoiseFigure"])["NFIG"]).Remove(NameStrings.NoiseFigureCalPointFreq);
+            Write(file, state);
             Dd["Sweep Points"] = 21;
+            var states = InstrumentServiceProvider.GetService<IStateManager>();
 
             states.RecallState(file);
             Assert.Equal(11, Param<IIntParameter>("Sweep Points").Value);
             Assert.False(TestHost.Meas.Recalling);
 
             ((Hashtable)state["NoiseFigure"]).Remove("NFIG");
-            using (var s = File.Create(file)) new BinaryFormatter().Serialize(s, state);
+            Write(file, state);
             states.RecallState(file);
             Assert.False(TestHost.Meas.Recalling);
         }
