@@ -86,7 +86,7 @@ namespace Agilent.SA.NoiseFigure
 			this.m_button1.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_button1.ImageAlign")));
 			this.m_button1.ImageIndex = ((int)(resources.GetObject("m_button1.ImageIndex")));
 			this.m_button1.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("m_button1.ImeMode")));
-			this.m_button1.KeyState = (Agilent.SA.AppCommon.SoftKeyStates)(0);
+			this.m_button1.KeyState = Agilent.SA.AppCommon.SoftKeyStates.normal;
 			this.m_button1.LabelText1 = resources.GetString("m_button1.LabelText1");
 			this.m_button1.LabelText2 = resources.GetString("m_button1.LabelText2");
 			this.m_button1.LabelText3 = resources.GetString("m_button1.LabelText3");
@@ -131,7 +131,7 @@ namespace Agilent.SA.NoiseFigure
 			this.m_button2.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_button2.ImageAlign")));
 			this.m_button2.ImageIndex = ((int)(resources.GetObject("m_button2.ImageIndex")));
 			this.m_button2.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("m_button2.ImeMode")));
-			this.m_button2.KeyState = (Agilent.SA.AppCommon.SoftKeyStates)(0);
+			this.m_button2.KeyState = Agilent.SA.AppCommon.SoftKeyStates.normal;
 			this.m_button2.LabelText1 = resources.GetString("m_button2.LabelText1");
 			this.m_button2.LabelText2 = resources.GetString("m_button2.LabelText2");
 			this.m_button2.LabelText3 = resources.GetString("m_button2.LabelText3");
@@ -176,7 +176,7 @@ namespace Agilent.SA.NoiseFigure
 			this.m_button3.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_button7.ImageAlign")));
 			this.m_button3.ImageIndex = ((int)(resources.GetObject("m_button7.ImageIndex")));
 			this.m_button3.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("m_button7.ImeMode")));
-			this.m_button3.KeyState = (Agilent.SA.AppCommon.SoftKeyStates)(0);
+			this.m_button3.KeyState = Agilent.SA.AppCommon.SoftKeyStates.normal;
 			this.m_button3.LabelText1 = resources.GetString("m_button7.LabelText1");
 			this.m_button3.LabelText2 = resources.GetString("m_button7.LabelText2");
 			this.m_button3.LabelText3 = resources.GetString("m_button7.LabelText3");
@@ -250,7 +250,7 @@ namespace Agilent.SA.NoiseFigure
 				
 				// Every key is cleared first so that exactly one key, the selected one, ends up
 				// latched.
-				button.KeyState = (Agilent.SA.AppCommon.SoftKeyStates)(0);
+				button.KeyState = Agilent.SA.AppCommon.SoftKeyStates.normal;
 				int id = (int)button.ButtonData;
 				if (id == SelectedButtonId)
 				{

@@ -24,13 +24,13 @@ using Xsa.Measurement.Core;
 namespace Agilent.SA.NoiseFigure {
     public partial class NoiseFigureApplication : Application.ApplicationBase {
         /// <summary>
-        /// These container types are distinct single bits: 0x100, 0x200, 0x400 and 0x800. They
-        /// select which noise figure data the save/recall service imports or exports.
+        /// These container types select which noise figure data the save/recall service imports
+        /// or exports.
         /// </summary>
-        public static DataContainerType m_LossCompDataContainerType = (DataContainerType)0x100;
-        public static DataContainerType m_ENRDataContainerType = (DataContainerType)0x200;
-        public static DataContainerType m_FreqListDataContainerType = (DataContainerType)0x400;
-        public static DataContainerType m_LimitsDataContainerType = (DataContainerType)0x800;
+        public static DataContainerType m_LossCompDataContainerType = DataContainerType.LossTable;
+        public static DataContainerType m_ENRDataContainerType = DataContainerType.ENRTable;
+        public static DataContainerType m_FreqListDataContainerType = DataContainerType.FreqList;
+        public static DataContainerType m_LimitsDataContainerType = DataContainerType.Limit;
 
         private delegate void RecallCalDataDelegate( string filename );
         private delegate void RecallENRDataDelegate( NoiseFigureEnums.ENRTables enrTable, string filename );
@@ -91,19 +91,19 @@ namespace Agilent.SA.NoiseFigure {
             m_StripChartViewEnabled.DefaultValue = false;
             m_StripChartViewEnabled.Value = m_StripChartViewEnabled.DefaultValue;
             m_StripChartViewEnabled.Key = NameStrings.StripChartViewEnabled;
-            // SaveRecallType 0 is used for these licence-derived flags, since their values are
+            // SaveRecallType.None is used for these licence-derived flags, since their values are
             // recomputed from the installed licence.
-            m_StripChartViewEnabled.SaveRecallType = (SaveRecallType)0;
+            m_StripChartViewEnabled.SaveRecallType = SaveRecallType.None;
             m_2FPLicensed = new BooleanParameter();
             m_2FPLicensed.DefaultValue = false;
             m_2FPLicensed.Value = m_2FPLicensed.DefaultValue;
             m_2FPLicensed.Key = NameStrings.NF2FPLicense;
-            m_2FPLicensed.SaveRecallType = (SaveRecallType)0;
+            m_2FPLicensed.SaveRecallType = SaveRecallType.None;
             m_EnableNewUncertCalc = new BooleanParameter();
             m_EnableNewUncertCalc.DefaultValue = false;
             m_EnableNewUncertCalc.Value = m_EnableNewUncertCalc.DefaultValue;
             m_EnableNewUncertCalc.Key = NameStrings.EnableNewUncertCalc;
-            m_EnableNewUncertCalc.SaveRecallType = (SaveRecallType)0;
+            m_EnableNewUncertCalc.SaveRecallType = SaveRecallType.None;
         }
 
         public override void Initialize ( IApplicationInfo appInfo, string measName ) {
@@ -152,7 +152,7 @@ namespace Agilent.SA.NoiseFigure {
             NoiseFigureSNSDataSerializer noiseFigureSNSDataSerializer = new NoiseFigureSNSDataSerializer( base.ApplicationInfo.ScpiName, m_NoiseFigMeasurement.DataDictionary );
             // The serializer writes smart noise source data from the measurement dictionary under
             // container type 0x10000.
-            AddDeviceDataSerializer( (DeviceDataType)0, (DataContainerType)0x10000, noiseFigureSNSDataSerializer );
+            AddDeviceDataSerializer( DeviceDataType.NoiseSource, (DataContainerType)0x10000, noiseFigureSNSDataSerializer );
         }
 
 
@@ -232,7 +232,7 @@ namespace Agilent.SA.NoiseFigure {
             //sets value in data object
             ContinuousMode.Value = true;
             //specifies which save recall types set invokes reader/writer for this data object
-            ((ISetting)ContinuousMode).SaveRecallType = (SaveRecallType)22;
+            ContinuousMode.SaveRecallType = SaveRecallType.State | SaveRecallType.Persistent | SaveRecallType.Preset;
             m_PeriodicTimerOffsetMuiSave = new TimeParameter();
             m_PeriodicTimerOffsetMuiSave.Accuracy = AccuracyFactory.Fixed( 7 );
             m_PeriodicTimerOffsetMuiSave.AllowReentrantCalls = false;
@@ -403,7 +403,7 @@ namespace Agilent.SA.NoiseFigure {
         }
 
         private void SaveCalData ( string filename ) {
-            SaveRecallService.DoExportDataToFile( ref filename, (DataContainerType)4, 1 );
+            SaveRecallService.DoExportDataToFile( ref filename, DataContainerType.CalData, 1 );
         }
 
         private void RecallLimitLine ( NoiseFigureEnums.LimitEnum limit, string filename ) {
@@ -460,7 +460,7 @@ namespace Agilent.SA.NoiseFigure {
             //Ticket:548767
             // filePath specified incorrectly - will fail for all scpi requests.
             if ( CheckFilePath( filename, ".bin" ) ) {
-                SaveRecallService.DoImportDataFromFile( filename, (DataContainerType)4, 1 );
+                SaveRecallService.DoImportDataFromFile( filename, DataContainerType.CalData, 1 );
             }
         }
 
