@@ -41,29 +41,29 @@ namespace Agilent.SA.NoiseFigure
         private void InitializeComponent()
         {
             this.m_LossCompBeforeDUT = SoftKeyInfoFactory.CreateInstance(this.m_LossCompBeforeDUT);
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Enabled = true;
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Name = "m_lossCompBeforeDUT";
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Position = 0;
-            ((IImmediateActionSoftKeyInfo)(this.m_LossCompBeforeDUT)).ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).SetMultilineLabels(SoftpanelResources.LossCompBeforeDut);
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).UserEnabled = false;
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Visible = true;
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).InAllPages = true;
-            ((ISoftKeyInfo)(this.m_LossCompBeforeDUT)).Click = new EventHandler(OnClickBeforeDUT);
+            this.m_LossCompBeforeDUT.Enabled = true;
+            this.m_LossCompBeforeDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Selected;
+            this.m_LossCompBeforeDUT.Name = "m_lossCompBeforeDUT";
+            this.m_LossCompBeforeDUT.Position = 0;
+            this.m_LossCompBeforeDUT.ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
+            this.m_LossCompBeforeDUT.SetMultilineLabels(SoftpanelResources.LossCompBeforeDut);
+            this.m_LossCompBeforeDUT.UserEnabled = false;
+            this.m_LossCompBeforeDUT.Visible = true;
+            this.m_LossCompBeforeDUT.InAllPages = true;
+            this.m_LossCompBeforeDUT.Click = new EventHandler(OnClickBeforeDUT);
             this.Add(this.m_LossCompBeforeDUT);
 
             this.m_LossCompAfterDUT = SoftKeyInfoFactory.CreateInstance(this.m_LossCompAfterDUT);
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Enabled = true;
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Name = "m_lossCompAfterDUT";
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Position = 1;
-            ((IImmediateActionSoftKeyInfo)(this.m_LossCompAfterDUT)).ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).SetMultilineLabels(SoftpanelResources.LossCompAfterDut);
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).UserEnabled = false;
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Visible = true;
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).InAllPages = true;
-            ((ISoftKeyInfo)(this.m_LossCompAfterDUT)).Click = new EventHandler(OnClickAfterDUT);
+            this.m_LossCompAfterDUT.Enabled = true;
+            this.m_LossCompAfterDUT.KeyState = Agilent.SA.AppCommon.SoftKeyStates.Unselected;
+            this.m_LossCompAfterDUT.Name = "m_lossCompAfterDUT";
+            this.m_LossCompAfterDUT.Position = 1;
+            this.m_LossCompAfterDUT.ButtonStyle = Agilent.SA.AppCommon.ImmediateActionStyle.Toggle;
+            this.m_LossCompAfterDUT.SetMultilineLabels(SoftpanelResources.LossCompAfterDut);
+            this.m_LossCompAfterDUT.UserEnabled = false;
+            this.m_LossCompAfterDUT.Visible = true;
+            this.m_LossCompAfterDUT.InAllPages = true;
+            this.m_LossCompAfterDUT.Click = new EventHandler(OnClickAfterDUT);
             this.Add(this.m_LossCompAfterDUT);
 
             this.Title = SoftpanelResources.ExportLossTitle;

@@ -287,7 +287,7 @@ namespace Agilent.SA.NoiseFigure
 				int id = SelectedButtonId - 1;
 				Agilent.SA.AppCommon.OneOfNSelectionButton button = 
 					m_oneOfNList[id] as Agilent.SA.AppCommon.OneOfNSelectionButton;
-				return button.LabelText1; ;
+				return button.LabelText1;
 			}
 		}
 

@@ -51,7 +51,7 @@ namespace Agilent.SA.NoiseFigure
 
             // A null args leaves the display unset.
             m_AppDisplay = args?[0] as NoiseFigureAppDisplay;
-            this.Name = ("Mode Setup");
+            this.Name = "Mode Setup";
             this.Title = SoftpanelResources.ModeSetupTitle;
             this.HelpContext = 27330;
         }

@@ -186,17 +186,17 @@ namespace Agilent.SA.NoiseFigure
         /// </summary>
         public void EnterDUTSetupForm()
         {
-            ((NoiseFigureViewContainer)(object)ActiveMeasurementView).ShowDUTSetup();
+            ((NoiseFigureViewContainer)ActiveMeasurementView).ShowDUTSetup();
         }
 
         public void EnterUncertaintyCalcForm()
         {
-            ((NoiseFigureViewContainer)(object)ActiveMeasurementView).ShowUncertaintyCalc();
+            ((NoiseFigureViewContainer)ActiveMeasurementView).ShowUncertaintyCalc();
         }
 
         public void EnterExtLOSetupForm()
         {
-            ((NoiseFigureViewContainer)(object)ActiveMeasurementView).ShowExtLOSetupView();
+            ((NoiseFigureViewContainer)ActiveMeasurementView).ShowExtLOSetupView();
         }
         #endregion
 	}

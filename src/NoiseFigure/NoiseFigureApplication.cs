@@ -110,9 +110,6 @@ namespace Agilent.SA.NoiseFigure {
             base.Initialize( appInfo, measName );
 
             AssemblySettings assemblySettings = new AssemblySettings();
-            string macFactoryPort = assemblySettings["macFactoryPort"];
-            string macFactoryHost = assemblySettings["macFactoryHost"];
-            string macFactoryMode = assemblySettings["macFactoryMode"];
             string assmVer = assemblySettings["ApplicationVersion"];
 
             // This value is replaced by GetPlatformInformation on the next call.
@@ -248,7 +245,7 @@ namespace Agilent.SA.NoiseFigure {
             // is rejected.
             m_PeriodicTimerOffsetMuiSave.MinValue = -10;
             m_PeriodicTimerOffsetMuiSave.MaxValue = 10;
-            ((ISetting)m_PeriodicTimerOffsetMuiSave).Key = "Periodic Timer Offset MUI Save";
+            m_PeriodicTimerOffsetMuiSave.Key = "Periodic Timer Offset MUI Save";
             m_PeriodicTimerOffsetMuiSave.NanAllowed = false;
             m_PeriodicTimerOffsetMuiSave.Value = m_PeriodicTimerOffsetMuiSave.DefaultValue;
         }
@@ -652,9 +649,8 @@ namespace Agilent.SA.NoiseFigure {
                 m_NoiseFigMeasurement.ResizeCalData( numCalPts, true );
             }
 
-            bool isSNSAttached = m_NoiseFigMeasurement.SNS.SNSAttached;
             // The ENR table is read from the smart noise source only when one is attached.
-            if ( isSNSAttached ) {
+            if ( m_NoiseFigMeasurement.SNS.SNSAttached ) {
                 m_NoiseFigMeasurement.SNS.ReadENR();
             }
 
@@ -677,7 +673,7 @@ namespace Agilent.SA.NoiseFigure {
         private bool CheckFilePath ( string path, string expExt ) {
             // The comparison is against a lowercased extension, so ".CSV" is accepted. The
             // expected extension must be given in lowercase.
-            string fileExt = System.IO.Path.GetExtension( path ).ToLower();
+            string fileExt = Path.GetExtension( path ).ToLower();
             if ( !(fileExt.Equals( expExt )) ) {
                 m_MessageService.PostErrorMsg( ScpiStatusNumber.SCPI_WRONG_FILE_EXTENSION, "Wrong File Extension" );
                 return false;
