@@ -7,7 +7,7 @@ using Agilent.SA.Measurements.NoiseFigure;
 using Agilent.SA.NoiseFigure;
 using Xunit;
 
-/// <summary>Issue 4: the save/recall data panels driven through the host's keys.</summary>
+/// <summary>The save/recall data panels driven through the host's keys.</summary>
 public class PanelTests
 {
     private static SoftPanelContainer Keys => TestHost.Form.SoftKeys;

@@ -105,8 +105,8 @@ namespace Agilent.SA.NoiseFigure
             m_UncertaintyCalculator.UserEnabled = false;
             m_UncertaintyCalculator.Visible = true;
 
-            bool m_bEnableNewUncert = _dataDictionary.SafeGet<IBooleanParameter>(NameStrings.EnableNewUncertCalc).Value;
-            m_UncertaintyCalculator.HelpContext = m_bEnableNewUncert ? 57034 : 27331;
+            bool enableNewUncert = _dataDictionary.SafeGet<IBooleanParameter>(NameStrings.EnableNewUncertCalc).Value;
+            m_UncertaintyCalculator.HelpContext = enableNewUncert ? 57034 : 27331;
             m_UncertaintyCalculator.Click += OnClickUncCalc;
             this.Add(m_UncertaintyCalculator);
             #endregion

@@ -72,11 +72,11 @@ namespace Agilent.SA.NoiseFigure
 
             // SafeGet is relied on to return a parameter here; the result is dereferenced without
             // a null check.
-            Keysight.SA.Data.IBooleanParameter newLossSettings = DataDictionary.SafeGet<Keysight.SA.Data.IBooleanParameter>(NameStrings.EnableNewUncertCalc);
+            Keysight.SA.Data.IBooleanParameter enableNewUncertCalc = DataDictionary.SafeGet<Keysight.SA.Data.IBooleanParameter>(NameStrings.EnableNewUncertCalc);
 
             // Only one export panel is registered for saving traces, chosen once at construction
             // by the EnableNewUncertCalc flag; changing the flag later does not swap the panel.
-            if (newLossSettings.Value)
+            if (enableNewUncertCalc.Value)
             {
                 saveRecallServ.Register
                                     (

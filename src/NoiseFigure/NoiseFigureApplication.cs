@@ -130,12 +130,12 @@ namespace Agilent.SA.NoiseFigure {
             AddMeasurement( m_NoiseFigMeasurement );
             SetDefaultOrSelectedMeasurement( m_NoiseFigMeasurement, measName );
 
-            IBooleanParameter param2 = (IBooleanParameter)m_NoiseFigMeasurement.DataDictionary[NameStrings.SuppressStatusMessages];
-            if ( param2 != null ) {
-                param2.Value = true;
+            IBooleanParameter suppressStatusMessages = (IBooleanParameter)m_NoiseFigMeasurement.DataDictionary[NameStrings.SuppressStatusMessages];
+            if ( suppressStatusMessages != null ) {
+                suppressStatusMessages.Value = true;
             }
-            if ( param2 != null ) {
-                param2.Value = false;
+            if ( suppressStatusMessages != null ) {
+                suppressStatusMessages.Value = false;
             }
 
             // Parameter sharing is set up only after the measurement is added, so its parameters
@@ -279,9 +279,9 @@ namespace Agilent.SA.NoiseFigure {
         /// </summary>
         private ScpiNode FetchOrCreateStoreNode ( ScpiTree tree, bool withNFIG ) {
             ScpiNode node;
-            ScpiNode child;
-            ScpiNode node3;
-            ScpiNode child2;
+            ScpiNode parent;
+            ScpiNode mmemory;
+            ScpiNode nfigure;
 
             if ( withNFIG ) {
                 node = tree.FindNode( @":MMEMory:NFIGure:STORe" );
@@ -293,26 +293,26 @@ namespace Agilent.SA.NoiseFigure {
                 return node;
             }
 
-            node3 = tree.FindNode( @":MMEMory" );
-            if ( node3 == null ) {
-                node3 = tree.AddNodeToRoot( @":MMEMory", null, null );
+            mmemory = tree.FindNode( @":MMEMory" );
+            if ( mmemory == null ) {
+                mmemory = tree.AddNodeToRoot( @":MMEMory", null, null );
             }
 
             if ( withNFIG ) {
-                child2 = node3.FindChild( "NFIGure" );
-                if ( child2 == null ) {
+                nfigure = mmemory.FindChild( "NFIGure" );
+                if ( nfigure == null ) {
 
-                    child2 = node3.AddChild( new ScpiNode( "NFIGure", null, null ) );
+                    nfigure = mmemory.AddChild( new ScpiNode( "NFIGure", null, null ) );
                 }
-                child = child2;
-                node = child2.FindChild( "STORe" );
+                parent = nfigure;
+                node = nfigure.FindChild( "STORe" );
             }
             else {
-                child = node3;
-                node = node3.FindChild( "STORe" );
+                parent = mmemory;
+                node = mmemory.FindChild( "STORe" );
             }
             if ( node == null ) {
-                node = child.AddChild( new ScpiNode( "STORe", null, null ) );
+                node = parent.AddChild( new ScpiNode( "STORe", null, null ) );
             }
 
             return node;
@@ -323,9 +323,9 @@ namespace Agilent.SA.NoiseFigure {
         /// </summary>
         private ScpiNode FetchOrCreateLoadNode ( ScpiTree tree, bool withNFIG ) {
             ScpiNode node;
-            ScpiNode child;
-            ScpiNode node3;
-            ScpiNode child2;
+            ScpiNode parent;
+            ScpiNode mmemory;
+            ScpiNode nfigure;
 
             if ( withNFIG ) {
                 node = tree.FindNode( @":MMEMory:NFIGure:LOAD" );
@@ -337,25 +337,25 @@ namespace Agilent.SA.NoiseFigure {
                 return node;
             }
 
-            node3 = tree.FindNode( @":MMEMory" );
-            if ( node3 == null ) {
-                node3 = tree.AddNodeToRoot( @":MMEMory", null, null );
+            mmemory = tree.FindNode( @":MMEMory" );
+            if ( mmemory == null ) {
+                mmemory = tree.AddNodeToRoot( @":MMEMory", null, null );
             }
 
             if ( withNFIG ) {
-                child2 = node3.FindChild( "NFIGure" );
-                if ( child2 == null ) {
-                    child2 = node3.AddChild( new ScpiNode( "NFIGure", null, null ) );
+                nfigure = mmemory.FindChild( "NFIGure" );
+                if ( nfigure == null ) {
+                    nfigure = mmemory.AddChild( new ScpiNode( "NFIGure", null, null ) );
                 }
-                child = child2;
-                node = child2.FindChild( "LOAD" );
+                parent = nfigure;
+                node = nfigure.FindChild( "LOAD" );
             }
             else {
-                child = node3;
-                node = node3.FindChild( "LOAD" );
+                parent = mmemory;
+                node = mmemory.FindChild( "LOAD" );
             }
             if ( node == null ) {
-                node = child.AddChild( new ScpiNode( "LOAD", null, null ) );
+                node = parent.AddChild( new ScpiNode( "LOAD", null, null ) );
             }
 
             return node;
@@ -613,22 +613,22 @@ namespace Agilent.SA.NoiseFigure {
             //load up the per instrument on/off data
             //check to see if the power switch state is where this file exists.  If it is, migrate the file over
             //to the bwc location.
-            string stateDir = Path.Combine( SaveRecallHelper.SystemDirectory, SaveRecallHelper.GetBwcPonPersistentFile( base.ApplicationName ) );
+            string bwcPonFile = Path.Combine( SaveRecallHelper.SystemDirectory, SaveRecallHelper.GetBwcPonPersistentFile( base.ApplicationName ) );
             // An older per-instrument power-on file is recalled once, saved again to the current
             // location, then deleted. Later starts therefore find no file and skip this block. It
             // runs before base.LoadPonPersistents so the migrated values are what the base load
             // reads.
-            if ( File.Exists( stateDir ) ) {
+            if ( File.Exists( bwcPonFile ) ) {
                 IStateManager service = InstrumentServiceProvider.GetService<IStateManager>();
                 if ( service != null ) {
-                    service.RecallPowerOnPersistents( base.DataDictionary, stateDir );
+                    service.RecallPowerOnPersistents( base.DataDictionary, bwcPonFile );
                 }
 
                 //save a migrated copy
                 base.SavePowerOnPersistents();
 
                 //now remove the old file
-                File.Delete( stateDir );
+                File.Delete( bwcPonFile );
             }
 
             // Everything below reads values that only exist once the persistents are loaded, so it

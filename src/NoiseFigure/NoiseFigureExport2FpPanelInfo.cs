@@ -19,14 +19,14 @@ namespace Agilent.SA.NoiseFigure
 	public class NoiseFigureExport2FpPanelInfo : NoiseFigureExportPanelInfo
 	{
         protected IOneOfNSelectionBranchSoftKeyInfo m_UncertTraceKey;
-        private IEnumParameter m_ExportUncetTraceDataType;
+        private IEnumParameter m_ExportUncertTraceDataType;
 
         public NoiseFigureExport2FpPanelInfo(IDataDictionary dic)
             : base(dic)
 		{
             // Holds which uncertainty trace variant (user cal, internal cal or uncal) the
             // uncertainty key exports.
-            m_ExportUncetTraceDataType = dic.SafeGet<IEnumParameter>(NameStrings.ExportUncertTraceDataType);
+            m_ExportUncertTraceDataType = dic.SafeGet<IEnumParameter>(NameStrings.ExportUncertTraceDataType);
 		}
 
 		protected override void CreateSoftKeys()
@@ -59,7 +59,7 @@ namespace Agilent.SA.NoiseFigure
         /// </summary>
         private void OnUncertTraceKeyClicked(object sender, EventArgs e)
         {
-            m_ExportDataType.Value = m_ExportUncetTraceDataType.Value;
+            m_ExportDataType.Value = m_ExportUncertTraceDataType.Value;
             RefreshSelectedButton();
             UpdateButtonState();
         }
@@ -68,7 +68,7 @@ namespace Agilent.SA.NoiseFigure
         {
             // Registered before the base events, so the supplemental label follows later changes
             // to the trace variant.
-            AddEventInfo(m_ExportUncetTraceDataType, new EventHandler(UncertTraceDataTypeValueChanged), "AfterValueChanged", true); 
+            AddEventInfo(m_ExportUncertTraceDataType, new EventHandler(UncertTraceDataTypeValueChanged), "AfterValueChanged", true); 
 
             base.ConnectEvents();
         }
@@ -83,7 +83,7 @@ namespace Agilent.SA.NoiseFigure
 
         private void UncertTraceDataTypeValueChanged(object sender, EventArgs e)
         {
-            NoiseFigureEnums.ImportExportDataType dataType = (NoiseFigureEnums.ImportExportDataType)m_ExportUncetTraceDataType.Value;
+            NoiseFigureEnums.ImportExportDataType dataType = (NoiseFigureEnums.ImportExportDataType)m_ExportUncertTraceDataType.Value;
             // Any value other than user cal or internal cal is labelled "Uncal".
             if (dataType == NoiseFigureEnums.ImportExportDataType.UserCalUncertTrace)
             {

@@ -257,13 +257,13 @@ namespace Agilent.SA.NoiseFigure
                 ISystemDataService systemDataService = InstrumentServiceProvider.GetService<ISystemDataService>();
                 if (systemDataService != null)
                 {
-                    IEnumParameter traceDataPram = systemDataService["TraceSave"] as IEnumParameter;
+                    IEnumParameter traceDataParam = systemDataService["TraceSave"] as IEnumParameter;
                     // The key's supplemental text is the only record of the selection here, so the
                     // save depends on it matching one of the names in GetWhichTrace.
                     TraceWAll traceWAll = GetWhichTrace(m_fromTrace.SupplementalText);
                     // TraceSave must be set before SaveAsStateToFile so the file picks up the
                     // chosen trace.
-                    traceDataPram.Value = traceWAll;
+                    traceDataParam.Value = traceWAll;
                 }
                 if (m_saveRecallService != null)
                 {
