@@ -49,8 +49,6 @@ namespace Agilent.SA.NoiseFigure
 
             InitializeComponent();
 
-            // A null args leaves the display unset.
-            m_AppDisplay = args?[0] as NoiseFigureAppDisplay;
             this.Name = "Mode Setup";
             this.Title = SoftpanelResources.ModeSetupTitle;
             this.HelpContext = 27330;
